@@ -1,0 +1,5 @@
+using UnityEngine.Events;
+
+// String UnityEvent class
+public class StringUnityEvent : UnityEvent<string> {
+}
