@@ -3,7 +3,7 @@ using UnityEngine;
 public class PortalHolderController : MonoBehaviour {
 
 	public Transform parentTrackable;
-	public ImageTrackerSample starter;
+	public ImageTrackerManager starter;
 
 	private Vector3 activatedLocation = new Vector3(0.02f, 0.02f, -0.65f);
 	private Vector3 activatedRotation = new Vector3(90f, 0, 0);
@@ -12,7 +12,7 @@ public class PortalHolderController : MonoBehaviour {
 
 	void Start() {
 
-		starter.trackingSuccess.AddListener(TrackingSuccess);
+		starter.onTrackSuccess.AddListener(name => TrackingSuccess());
 	}
 
 	public void TrackingSuccess() {
