@@ -38,6 +38,16 @@ public class EffectsSwitcher : MonoBehaviour
 
 	public void SwitchPrev()
 	{
+		effectsActivator.TurnOff();
+		portalActivator.TurnOff();
+		
+		effectsActivator.targets.Clear();
+		// Wraps to the last item before the first, e.g. index 0 of 3 goes to 2.
+		effectsActivator.targets.Add(switchables[(switchables.IndexOf(curSwitchable) + switchables.Count - 1) % switchables.Count]);
+		curSwitchable = effectsActivator.targets[0];
+		
+		effectsActivator.TurnOn();
+		portalActivator.TurnOn();
 	}
 
 	private void Update()
