@@ -90,24 +90,24 @@ public class ImageTrackerManager : MonoBehaviour
     void Update()
     {      
         
+        // Called every frame; it is a no-op after the camera has started, and it retries until a
+        // start succeeds.
+        StartCamera();
+
+        // `OnApplicationPause` clears this flag, so the tracker of the current mode is started
+        // again on the first frame after resuming.
+        if (startTrackerDone == false)
+        {
+            TrackerManager.GetInstance().StartTracker(isInstantTracking ? 32 : 2);
+            startTrackerDone = true;
+        }
+
         // Once instant tracking is on, image tracking is no longer updated. Nothing here sets the
         // flag back to false.
         if (isInstantTracking)
         {
             UpdateInstantTracking();
             return;
-        }
-
-        // Called every frame; it is a no-op after the camera has started, and it retries until a
-        // start succeeds.
-        StartCamera();
-
-        // `OnApplicationPause` clears this flag, so the tracker is started again on the first
-        // frame after resuming.
-        if (startTrackerDone == false)
-        {
-            TrackerManager.GetInstance().StartTracker(2);
-            startTrackerDone = true;
         }
 
         TrackingState state = TrackerManager.GetInstance().UpdateTrackingState();

@@ -22,9 +22,10 @@ public class Sender : MonoBehaviour {
         if (playerOverlapping) {
             float curDot = Vector3.Dot(transform.up, player.transform.position - transform.position);
             if (curDot < 0) {
-                // Rotation needed to map this portal onto the receiver facing the opposite way:
-                // for identical rotations the angle is 0, giving a 180 degree turn.
-                float angleDif = -Quaternion.Angle(transform.rotation, receiver.transform.rotation);
+                // Rotation needed to map this portal onto the receiver facing the opposite way: the
+                // signed yaw between their normals; for identical rotations it is 0, giving a 180
+                // degree turn.
+                float angleDif = Vector3.SignedAngle(transform.up, receiver.transform.up, Vector3.up);
                 angleDif += 180;
                 player.transform.Rotate(Vector3.up, angleDif);
                 Vector3 diff = player.transform.position - transform.position;

@@ -37,10 +37,8 @@ public class TutorialManager : MonoBehaviour {
         if (reader.Read<bool>(TUTORIAL_COMPLETE_FLAG + SceneManager.GetActiveScene().buildIndex)) {
             foreach(GameObject o in uisToProcess) {
                 o.SetActive(false);
-                // Background is hidden here too, so it also stays visible if uisToProcess is
-                // empty.
-                background.gameObject.SetActive(false);
             }
+            background.gameObject.SetActive(false);
         }
         else {
             // Starting from -1, the first call shows step 0 with nothing to hide.

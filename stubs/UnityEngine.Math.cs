@@ -26,6 +26,14 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z;
         }
 
+        // Unsigned angle in degrees, negative where the turn from `from` to `to` is against `axis`.
+        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
+        {
+            Vector3 cross = new Vector3(from.y * to.z - from.z * to.y, from.z * to.x - from.x * to.z, from.x * to.y - from.y * to.x);
+            float angle = (float)(Math.Acos(Math.Clamp(Dot(from, to) / Math.Sqrt(Dot(from, from) * Dot(to, to)), -1, 1)) * 180 / Math.PI);
+            return Dot(axis, cross) < 0 ? -angle : angle;
+        }
+
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);

@@ -70,6 +70,12 @@ public class TrackingTests : AppTest
         AssertNear(new Vector3(1, 0, 2), GameObject.Find("Surface").transform.position);
         Assert.True(mesh.enabled);
 
+        // A pause stops the instant tracker and the camera; the next frame restarts both.
+        Host.Run("pause");
+        Host.Run("resume");
+        Frames(1);
+        Assert.True(mesh.enabled);
+
         Host.Run("tap ARManager OnClickStart");
         Frames(1);
         Assert.False(mesh.enabled);
@@ -100,6 +106,17 @@ public class TrackingTests : AppTest
         Host.Run("wait 0.1");
         AssertNear(new Vector3(0, 0, 99.8f), player.position);
         Assert.Equal(180, Quaternion.Angle(Quaternion.identity, player.rotation), 2);
+
+        // A receiver turned a quarter to the right: the player comes out in front of it, facing
+        // along its normal.
+        player.rotation = Quaternion.identity;
+        GameObject.Find("PortalOut").transform.rotation = Quaternion.Euler(-90, 90, 0);
+        Host.Run("move ARCamera 0,0,4.8");
+        Host.Run("wait 0.1");
+        Host.Run("move ARCamera 0,0,5.2");
+        Host.Run("wait 0.1");
+        AssertNear(new Vector3(-0.2f, 0, 100), player.position);
+        Assert.Equal(0, Quaternion.Angle(Quaternion.Euler(0, -90, 0), player.rotation), 2);
     }
 
     [Fact]
