@@ -26,7 +26,7 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z;
         }
 
-        // Unsigned angle in degrees, negative where the turn from `from` to `to` is against `axis`.
+        // The angle in degrees from `from` to `to`, negative where that turn is against `axis`.
         public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
         {
             Vector3 cross = new Vector3(from.y * to.z - from.z * to.y, from.z * to.x - from.x * to.z, from.x * to.y - from.y * to.x);
