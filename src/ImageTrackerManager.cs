@@ -98,7 +98,7 @@ public class ImageTrackerManager : MonoBehaviour
         // again on the first frame after resuming.
         if (startTrackerDone == false)
         {
-            TrackerManager.GetInstance().StartTracker(isInstantTracking ? 32 : 2);
+            TrackerManager.GetInstance().StartTracker(isInstantTracking ? TrackerManager.TRACKER_TYPE_INSTANT : TrackerManager.TRACKER_TYPE_IMAGE);
             startTrackerDone = true;
         }
 
@@ -246,7 +246,7 @@ public class ImageTrackerManager : MonoBehaviour
     public void SetInstantTracking()
     {
         TrackerManager.GetInstance().StopTracker();
-        TrackerManager.GetInstance().StartTracker(32);
+        TrackerManager.GetInstance().StartTracker(TrackerManager.TRACKER_TYPE_INSTANT);
         OnClickStart();
         isInstantTracking = true;
     }

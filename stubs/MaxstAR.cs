@@ -41,8 +41,8 @@ namespace maxstAR
     {
         public enum TrackingOption { NORMAL_TRACKING, EXTEND_TRACKING, MULTI_TRACKING }
 
-        private const int ImageTracker = 2;
-        private const int InstantTracker = 32;
+        public const int TRACKER_TYPE_IMAGE = 2;
+        public const int TRACKER_TYPE_INSTANT = 32;
         private static readonly TrackerManager instance = new TrackerManager();
 
         private List<string> added = new List<string>();
@@ -103,11 +103,11 @@ namespace maxstAR
         {
             IEnumerable<KeyValuePair<string, Matrix4x4>> found = Enumerable.Empty<KeyValuePair<string, Matrix4x4>>();
             Dictionary<string, Matrix4x4> seen = CameraDevice.GetInstance().seen;
-            if (CameraDevice.GetInstance().running && runningTracker == ImageTracker)
+            if (CameraDevice.GetInstance().running && runningTracker == TRACKER_TYPE_IMAGE)
             {
                 found = seen.Where(s => loaded.Contains(s.Key)).Take(option == TrackingOption.MULTI_TRACKING ? 3 : 1);
             }
-            else if (CameraDevice.GetInstance().running && runningTracker == InstantTracker && findingSurface)
+            else if (CameraDevice.GetInstance().running && runningTracker == TRACKER_TYPE_INSTANT && findingSurface)
             {
                 found = seen.Take(1);
             }

@@ -52,7 +52,7 @@ public class TrackingTests : AppTest
         Host.Run("pause");
         Assert.Equal(0, TrackerManager.GetInstance().UpdateTrackingState().GetTrackingResult().GetCount());
         // The camera is stopped too: a running tracker alone sees nothing.
-        TrackerManager.GetInstance().StartTracker(2);
+        TrackerManager.GetInstance().StartTracker(TrackerManager.TRACKER_TYPE_IMAGE);
         Assert.Equal(0, TrackerManager.GetInstance().UpdateTrackingState().GetTrackingResult().GetCount());
         Host.Run("resume");
         found.Clear();
