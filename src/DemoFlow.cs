@@ -32,13 +32,13 @@ public class DemoFlow : MonoBehaviour
 		"FranklinSpeech1", "FranklinSpeech2", "FranklinSpeech3", "FranklinHide",
 		"PortalOpen", "StartVideo", "FinishDemo"});
 
-	private static readonly Queue<string> stepIdsPrerecorderOrig = new Queue<string>(new []
+	private static readonly Queue<string> stepIdsPrerecordedOrig = new Queue<string>(new []
 	{
 		"FirstStep", "FranklinSpeech", "FranklinHide", "PortalOpen", "StartVideo", "FinishDemo"
 	});
 
 	private Queue<string> stepIdsSynth = new Queue<string>(stepIdsSynthOrig);
-	private Queue<string> stepIdsPrerecorder = new Queue<string>(stepIdsPrerecorderOrig);
+	private Queue<string> stepIdsPrerecorded = new Queue<string>(stepIdsPrerecordedOrig);
 	
 	private string curStep;
 
@@ -68,14 +68,14 @@ public class DemoFlow : MonoBehaviour
 		}
 		
 		// Stops once either queue is empty; RestartDemo refills both.
-		if (isInStep || stepIdsSynth.Count == 0 || stepIdsPrerecorder.Count == 0)
+		if (isInStep || stepIdsSynth.Count == 0 || stepIdsPrerecorded.Count == 0)
 		{
 			return;
 		}
 
 		// Only the queue for the current mode is consumed, so changing textToSpeech mid-demo
 		// resumes the other queue from where it stopped.
-		string id = textToSpeech ? stepIdsSynth.Dequeue() : stepIdsPrerecorder.Dequeue();
+		string id = textToSpeech ? stepIdsSynth.Dequeue() : stepIdsPrerecorded.Dequeue();
 		SwitchStep(id);
 	}
 
@@ -150,7 +150,7 @@ public class DemoFlow : MonoBehaviour
 		
 		// Copies the static originals so the templates themselves are never consumed.
 		stepIdsSynth = new Queue<string>(stepIdsSynthOrig);
-		stepIdsPrerecorder = new Queue<string>(stepIdsPrerecorderOrig);
+		stepIdsPrerecorded = new Queue<string>(stepIdsPrerecordedOrig);
 	}
 
 	private IEnumerator FinishDemo()
