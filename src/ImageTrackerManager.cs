@@ -111,15 +111,15 @@ public class ImageTrackerManager : MonoBehaviour
         }
 
         TrackingState state = TrackerManager.GetInstance().UpdateTrackingState();
-        Dictionary<string, Trackable> trackableDictionaries = GetTrackablesMap(state.GetTrackingResult());
+        Dictionary<string, Trackable> trackablesMap = GetTrackablesMap(state.GetTrackingResult());
 
         // Every known name gets a success or a failure event on every frame, not only when its
         // state changes.
         foreach (string trackableName in imageTrackablesMap.Keys)
         {
-            if (trackableDictionaries.ContainsKey(trackableName))
+            if (trackablesMap.ContainsKey(trackableName))
             {
-                Trackable trackable = trackableDictionaries[trackableName];
+                Trackable trackable = trackablesMap[trackableName];
                 imageTrackablesMap[trackableName].OnTrackSuccess(trackable.GetId(), trackable.GetName(), trackable.GetPose());
                 onTrackSuccess.Invoke(trackableName);
             }
